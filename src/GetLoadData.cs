@@ -225,6 +225,7 @@ namespace TALNEREN.GetJALNEVIKLoadData.API
                                 sourcesystem = Convert.ToString(dr["SourceSystem"]) ?? "";
                             chargeData.PrimaryAccount = Convert.ToInt64(dr["PrimaryAccount"]);
                             chargeData.DebtorNumber = Convert.ToInt64(dr["DebtorNumber"]);
+                            chargeData.SourceSystem = Convert.ToInt32(dr["SourceSystem"]);
                             logger.WriteToLogFile("GetJALNEVIKLoadData", Convert.ToString(dr["ClientCode"]), false);
                             if (string.IsNullOrEmpty(clientcode))
                                 clientcode = Convert.ToString(dr["ClientCode"]) ?? "";

@@ -60,7 +60,7 @@ INSERT INTO faq (question, answer, isauth, isactive) VALUES ('How do I pay?', 'O
             var details = JsonConvert.DeserializeObject<Accountdetails>(Body(response));
             Assert.Equal(new long[] { 1001, 1002 }, details.ChargeList.Select(c => c.DebtorNumber));
             var charge = details.ChargeList[0];
-            Assert.Equal(("CL1", "R-1", "10/01/2026", "General Hospital", "11/02/2026"), (charge.ClientCode, charge.ClientRef, charge.Date, charge.Name, charge.PlaceDate));
+            Assert.Equal((2, "CL1", "R-1", "10/01/2026", "General Hospital", "11/02/2026"), (charge.SourceSystem, charge.ClientCode, charge.ClientRef, charge.Date, charge.Name, charge.PlaceDate));
             Assert.Equal((500m, 300m, 50m, 150m), (charge.Totalcharges, charge.InsPymtRec, charge.PatPymtRec, charge.CurrentBalance));
             var record = details.AccountRecord;
             Assert.Equal(("Smith", "Ann", "04/05/1980", "11/02/2026", "5551234567", "5557654321", true, false),

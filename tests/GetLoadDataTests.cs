@@ -7,10 +7,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using TALNEREN.GetJALNEVIKLoadData.API;
 using Xunit;
 
-namespace GetLoadData.Tests
+namespace TALNEREN.GetJALNEVIKLoadData.API.Tests
 {
     // Each test starts from the same rows: the tables of the database that appSettings.json names are emptied first.
     public class GetLoadDataTests
@@ -33,7 +32,8 @@ INSERT INTO faq (question, answer, isauth, isactive) VALUES ('How do I pay?', 'O
 
         public GetLoadDataTests()
         {
-            Sql(Seed, initFirst: true);
+            Call("SomethingElse"); // Init loads appSettings.json, which names the database
+            Sql(Seed);
         }
 
         [Fact]
@@ -144,7 +144,7 @@ INSERT INTO faq (question, answer, isauth, isactive) VALUES ('How do I pay?', 'O
 
         private static HttpResponseMessage Call(string epKey, params (string Name, string Value)[] headers)
         {
-            var plugin = new TALNEREN.GetJALNEVIKLoadData.API.GetLoadData();
+            var plugin = new GetLoadData();
             plugin.Init(new Sympraxis.Common.ConfigurationManager(), string.Empty, 0, string.Empty);
             var request = new HttpRequestMessage();
             foreach (var (name, value) in headers)
@@ -152,11 +152,9 @@ INSERT INTO faq (question, answer, isauth, isactive) VALUES ('How do I pay?', 'O
             return plugin.ProcessRequest("GET", epKey, request);
         }
 
-        private static object Sql(string sql, bool initFirst = false)
+        private static object Sql(string sql)
         {
-            if (initFirst)
-                Call("SomethingElse");
-            using var conn = new NpgsqlConnection(TALNEREN.GetJALNEVIKLoadData.API.GetLoadData.Configuration["PaymentAPI:ConnectionString"]);
+            using var conn = new NpgsqlConnection(GetLoadData.Configuration["PaymentAPI:ConnectionString"]);
             conn.Open();
             return new NpgsqlCommand(sql, conn).ExecuteScalar();
         }

@@ -58,12 +58,12 @@ namespace DBInterface
         }
 
         /// <summary>
-        /// Returns Question and Answer of the FAQ rows for IsAuth
+        /// Returns Question and Answer of the FAQ rows for IsAuth and PP_Score
         /// </summary>
-        public static DataTable Get_FaqData(int isAuth, int isActive, string connection)
+        public static DataTable Get_FaqData(int isAuth, int ppScore, string connection)
         {
-            return Fill("SELECT question, answer FROM faq WHERE isauth = @isAuth AND isactive = @isActive ORDER BY faqid", connection,
-                ("isAuth", isAuth), ("isActive", isActive)).Tables[0];
+            return Fill("SELECT question, answer FROM faq WHERE isauth = @isAuth AND ppscore = @ppScore ORDER BY faqid", connection,
+                ("isAuth", isAuth), ("ppScore", ppScore)).Tables[0];
         }
 
         /// <summary>

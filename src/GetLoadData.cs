@@ -91,7 +91,7 @@ namespace TALNEREN.GetJALNEVIKLoadData.API
                 PP_Score = string.IsNullOrEmpty(PP_Score) || PP_Score.ToUpper() == "N" ? "0" : "1";
                 int ppScoreInt = Convert.ToInt32(PP_Score);
 
-                DataTable resultFAQ = DbInterface.Get_FaqData(authInt, 1, Connection);
+                DataTable resultFAQ = DbInterface.Get_FaqData(authInt, ppScoreInt, Connection);
 
                 if (resultFAQ != null && resultFAQ.Rows.Count > 0)
                 {

@@ -39,6 +39,6 @@ CREATE TABLE IF NOT EXISTS paymentplan (debtornumber bigint, clientcode text, so
     terms int, frequency text, frequencyname text, completedpays int, paymentamountplanned numeric(12,2));
 CREATE TABLE IF NOT EXISTS discount (debtornumber bigint, clientcode text, sourcesystem int, disc_flag_patient text, disc_percentage numeric(5,2), displaymessage text);
 CREATE TABLE IF NOT EXISTS statelist (statecode text PRIMARY KEY, statename text);
-CREATE TABLE IF NOT EXISTS faq (faqid serial PRIMARY KEY, question text, answer text, isauth int, isactive int);
+CREATE TABLE IF NOT EXISTS faq (faqid serial PRIMARY KEY, question text, answer text, isauth int, ppscore int);
 CREATE TABLE IF NOT EXISTS errorlog (errorid serial PRIMARY KEY, message text, stacktrace text, process text, ipaddress text, username text,
     browserdetails text, loggedon timestamp);

@@ -28,7 +28,7 @@ INSERT INTO scheduledpayment VALUES (1001, 'CL1', 2, 'T-1', '2026-12-20', 50, 'S
 INSERT INTO paymentplan VALUES (1001, 'CL1', 2, 50, '2026-12-20', 3, 'M', 'Monthly', 0, 50);
 INSERT INTO discount VALUES (1001, 'CL1', 2, 'Yes', 10, 'Pay today, save 10%');
 INSERT INTO statelist VALUES ('TX', 'Texas'), ('OH', 'Ohio');
-INSERT INTO faq (question, answer, isauth, isactive) VALUES ('How do I pay?', 'Online.', 0, 1), ('Can I set up a plan?', 'Yes.', 1, 1), ('Old?', 'Gone.', 1, 0);";
+INSERT INTO faq (question, answer, isauth, ppscore) VALUES ('How do I pay?', 'Online.', 0, 0), ('Can I set up a plan?', 'Yes.', 1, 0), ('Scored?', 'Yes.', 1, 1);";
 
         public GetLoadDataTests()
         {
@@ -102,11 +102,14 @@ INSERT INTO faq (question, answer, isauth, isactive) VALUES ('How do I pay?', 'O
         }
 
         [Fact]
-        public void Faq_ReturnsActiveRowsForIsAuth()
+        public void Faq_ReturnsRowsForIsAuthAndPPScore()
         {
             var auth = JObject.Parse(Body(Call("GetILEVFAQData", ("IsAuth", "Y"))));
             Assert.Equal("Success", auth["Status"]);
             Assert.Equal(@"[{""Question"":""Can I set up a plan?"",""Answer"":""Yes.""}]", auth["Data"].ToString(Formatting.None));
+
+            var scored = JObject.Parse(Body(Call("GetILEVFAQData", ("IsAuth", "Y"), ("PP_Score", "Y"))));
+            Assert.Equal("Scored?", scored["Data"].Single()["Question"]);
 
             var guest = JObject.Parse(Body(Call("GetILEVFAQData")));
             Assert.Equal("How do I pay?", guest["Data"].Single()["Question"]);

@@ -279,7 +279,7 @@ namespace TALNEREN.GetJALNEVIKLoadData.API
                 else
                 {
                     Status = "Failure";
-                    ErrorMessage += "RefGUID is empty";
+                    ErrorMessage += (ErrorMessage == "" ? "" : "; ") + "RefGUID is empty";
                 }
                 var content = new StringContent(JsonConvert.SerializeObject(accountDetails));
                 responseMessage.Content = content;

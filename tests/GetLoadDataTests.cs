@@ -86,7 +86,7 @@ INSERT INTO faq (question, answer, isauth, ppscore) VALUES ('How do I pay?', 'On
         {
             var notFound = Call("GetJALNEVIKLoadData", ("AccountNumber", "1002"), ("LastName", "Jones"));
             Assert.Equal("Failure", Header(notFound, "Status"));
-            Assert.Equal("No Account found for AccountNumber 1002, LastName JonesRefGUID is empty", Header(notFound, "ErrorMessage"));
+            Assert.Equal("No Account found for AccountNumber 1002, LastName Jones; RefGUID is empty", Header(notFound, "ErrorMessage"));
 
             var noRows = Call("GetJALNEVIKLoadData", ("RefGUID", "guid-unknown"));
             Assert.Equal(("Failure", "No account data found"), (Header(noRows, "Status"), Header(noRows, "ErrorMessage")));

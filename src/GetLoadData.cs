@@ -436,12 +436,12 @@ namespace TALNEREN.GetJALNEVIKLoadData.API
         /// <returns></returns>
         public string GetHeaderOrDefault(HttpRequestMessage httpRequest, string headerName)
         {
-            var ipAddressValues = string.Empty;
+            var headerValue = string.Empty;
             if (!httpRequest.Headers.TryGetValues(headerName, out var headerValues))
-                ipAddressValues = "";
+                headerValue = "";
             else
-                ipAddressValues = headerValues.FirstOrDefault() ?? "";
-            return ipAddressValues;
+                headerValue = headerValues.FirstOrDefault() ?? "";
+            return headerValue;
         }
         #endregion
         #region Private Methods

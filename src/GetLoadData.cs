@@ -305,20 +305,20 @@ namespace TALNEREN.GetJALNEVIKLoadData.API
                     accountDetails.AccountRecord.LastName = Convert.ToString(table.Rows[0]["PTNameLast"]);
                     accountDetails.AccountRecord.FirstName = Convert.ToString(table.Rows[0]["PTNameFirst"]);
 
-                    string strDob = Convert.ToString(table.Rows[0]["PatientDOB"]);
+                    string strDate = Convert.ToString(table.Rows[0]["PatientDOB"]);
                     DateTime patientDob;
                     if (DateTime.TryParse(table.Rows[0]["PatientDOB"].ToString(), out patientDob))
                     {
-                        strDob = patientDob.ToString("MM/dd/yyyy");
+                        strDate = patientDob.ToString("MM/dd/yyyy");
                     }
-                    accountDetails.AccountRecord.DOB = strDob;
-                    strDob = Convert.ToString(table.Rows[0]["PlaceDate"]);
+                    accountDetails.AccountRecord.DOB = strDate;
+                    strDate = Convert.ToString(table.Rows[0]["PlaceDate"]);
                     DateTime placeDate;
                     if (DateTime.TryParse(table.Rows[0]["PlaceDate"].ToString(), out placeDate))
                     {
-                        strDob = placeDate.ToString("MM/dd/yyyy");
+                        strDate = placeDate.ToString("MM/dd/yyyy");
                     }
-                    accountDetails.AccountRecord.PlaceDate = strDob;
+                    accountDetails.AccountRecord.PlaceDate = strDate;
                     accountDetails.AccountRecord.Address1 = Convert.ToString(table.Rows[0]["RPAddress1"]);
                     accountDetails.AccountRecord.Address2 = Convert.ToString(table.Rows[0]["RPAddress2"]);
                     accountDetails.AccountRecord.City = Convert.ToString(table.Rows[0]["RPCity"]);

@@ -3,7 +3,8 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 command -v pg_ctlcluster >/dev/null || { apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y postgresql; }
-service postgresql start
+# A socket lock file left by a server that was killed (not shut down) would stop the start while its PID is in use.
+pg_isready -q || { rm -f /var/run/postgresql/.s.PGSQL.*.lock; service postgresql start; }
 cs=$(sed -n 's/.*"ConnectionString": *"\([^"]*\)".*/\1/p' src/appSettings.json)
 setting() { tr ';' '\n' <<<"$cs" | sed -n "s/^$1=//p"; }
 db=$(setting Database) user=$(setting Username) pass=$(setting Password)
